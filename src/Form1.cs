@@ -97,6 +97,12 @@ namespace TalonTelemetryDemo
 			base.Dispose( disposing );
 		}
 
+		[STAThread]
+		static void Main() 
+		{
+			Application.Run(new Form1());
+		}
+
 		#region Windows Form Designer generated code
 		private void InitializeComponent()
 		{
@@ -757,7 +763,7 @@ namespace TalonTelemetryDemo
 					}
 					Site1.Site1Control t=null;
 
-					while(f.Position!=f.Length)
+					while(!p.EndOfStream)
 					{
 						SuspendLayout();
 						TabPage t1=new TabPage();
@@ -798,6 +804,40 @@ namespace TalonTelemetryDemo
 
 			}
 			openFileDialog.Dispose();
+		}
+
+		private void menuItemSave_Click(object sender, System.EventArgs e)
+		{
+			SaveFileDialog saveFileDialog=new SaveFileDialog();
+			saveFileDialog.Filter="Telemetry Configuration Files (*.txt)|*.txt";
+			if(saveFileDialog.ShowDialog()==DialogResult.OK)
+			{
+				try
+				{
+					StreamWriter p=new StreamWriter(saveFileDialog.FileName);
+					// The layout menuItemLoad_Click reads. The shown flags come from the base tab's
+					// menu items, since the widgets report themselves hidden while a site tab is up.
+					p.WriteLine("Talon Telemetry Configuration Data Version 1.0");
+					p.WriteLine(tabPage1.Text);
+					p.WriteLine(tabPage1.Name);
+					p.WriteLine(comport);
+					p.WriteLine("Timer "+timer1.Interval);
+					p.WriteLine("Thermometer "+thermometerHome.X+" "+thermometerHome.Y+" "+menuItemThermometer.Checked);
+					p.WriteLine("Voltmeter "+meterVoltmeterHome.X+" "+meterVoltmeterHome.Y+" "+menuItemVoltmeter.Checked);
+					p.WriteLine("Clock "+digitalClockHome.X+" "+digitalClockHome.Y+" "+menuItemClock.Checked);
+					p.WriteLine("StatusLed "+ledStatusHome.X+" "+ledStatusHome.Y+" "+menuItemStatusLed.Checked);
+					IEnumerator pages=tabControl1.TabPages.GetEnumerator();
+					pages.MoveNext();
+					while(pages.MoveNext())
+						((pages.Current as TabPage).Tag as Site1.Site1Control).SaveSite(p);
+					p.Close();
+				}
+				catch(Exception exception)
+				{
+					MessageBox.Show(exception.ToString(),"File Error");
+				}
+			}
+			saveFileDialog.Dispose();
 		}
 
 		/// <summary>
@@ -1008,6 +1048,9 @@ namespace TalonTelemetryDemo
 		{
 			if(e.Button==MouseButtons.Left)
 			{
+				// Mono hands tabPage1 a click on the disabled widget in the widget's own
+				// coordinates, so the drop point is where the last move put the widget.
+				e=new MouseEventArgs(e.Button,e.Clicks,controlPointer.Left,controlPointer.Top,e.Delta);
 				tabPage1.MouseMove-=new MouseEventHandler(controlMouseMove);
 				tabPage1.MouseDown-=new MouseEventHandler(controlMouseDown);
 				// Enabled is restored from Visible, so widgets hidden before the move stay
@@ -1160,6 +1203,44 @@ namespace TalonTelemetryDemo
 				e.Handled=true;
 			}
 			e.Handled=false;
+		}
+
+		private void textBoxReceiveBuffer_TextChanged(object sender, System.EventArgs e)
+		{
+			// Each complete line is taken out of the buffer, logged and acted on; an unfinished
+			// tail stays in the buffer until the rest of it arrives.
+			string text=textBoxReceiveBuffer.Text;
+			int i;
+			if(text.IndexOf('\n')<0) return;
+			while((i=text.IndexOf('\n'))>=0)
+			{
+				string line=text.Substring(0,i).Trim();
+				text=text.Substring(i+1);
+				textBoxRS232.AppendText(line+"\r\n");
+				string[] s=line.Split(' ');
+				if(s[0].Equals("VOLTAGE"))
+					meterVoltmeter.Value=Convert.ToSingle(s[1],System.Globalization.CultureInfo.InvariantCulture);
+				else if(s[0].Equals("TEMPERAT"))
+					thermometer.Value=Convert.ToSingle(s[1],System.Globalization.CultureInfo.InvariantCulture);
+				IEnumerator pages=tabControl1.TabPages.GetEnumerator();
+				pages.MoveNext();
+				while(pages.MoveNext())
+				{
+					Site1.Site1Control t=(pages.Current as TabPage).Tag as Site1.Site1Control;
+					if(t.Callsign.Length!=0 && line.StartsWith(t.Callsign+":"))
+						t.TakeReply(line);
+				}
+			}
+			textBoxReceiveBuffer.Text=text;
+		}
+
+		private void site_OutputsChanged(object sender, System.EventArgs e)
+		{
+			// A site's request goes out through the base terminal, and like every other request
+			// only while DSR is lit.
+			Site1.Site1Control s=sender as Site1.Site1Control;
+			if(shapeLedDSR.Checked)
+				term.SendHostLine("C1ASEND "+s.Callsign+(s.Vias.Length!=0?" VIA "+s.Vias:"")+":"+s.Password+" "+s.Remote+" "+s.Outputs);
 		}
 
 		private void timer1_Tick(object sender, System.EventArgs e)
