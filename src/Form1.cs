@@ -617,13 +617,14 @@ namespace TalonTelemetryDemo
 			openFileDialog.Filter="Telemetry Configuration Files (*.txt)|*.txt";
 			if(openFileDialog.ShowDialog()==DialogResult.OK)
 			{
+				StreamReader p=null;
 				try
 				{
 					char[] split=new Char[Module.w];
 					split.Initialize();
 					split[0]=' ';
 					FileStream f=new FileStream(openFileDialog.FileName,FileMode.Open);
-					StreamReader p=new StreamReader(f);
+					p=new StreamReader(f);
 
 					string text=p.ReadLine();
 					// The layout file is line-based: this header line, the base tab text, the base
@@ -774,16 +775,19 @@ namespace TalonTelemetryDemo
 						t1.Tag=t;
 						t.Size=tabControl1.ClientSize;
 						t.UpdateInterval=10000;
-						// A zero return from LoadSite ends the site list, leaving the page just
-						// created in the tab control.
+						// A zero return from LoadSite ends the site list; the page just created
+						// for it is taken out again.
 						if(t.LoadSite(p)==0)
+						{
+							tabControl1.TabPages.Remove(t1);
+							ResumeLayout(false);
 							break;
+						}
 						t.OutputsChanged+=new EventHandler(site_OutputsChanged);
 						t.StatusChanged+=new EventHandler(site_StatusChanged);
 						t1.ImageIndex=0;
 						ResumeLayout(false);
 					}
-					p.Close();
 					tabPage1.ImageIndex=0;
 					// A loaded layout always starts offline, so polling stops and the context
 					// menus come back for editing.
@@ -801,9 +805,15 @@ namespace TalonTelemetryDemo
 				{
 					MessageBox.Show(exception.ToString(),"File Error");
 				}
-
+				finally
+				{
+					// A rejected line returns from inside the try, so the file and the dialog are
+					// let go here, on every way out.
+					if(p!=null) p.Close();
+					openFileDialog.Dispose();
+				}
 			}
-			openFileDialog.Dispose();
+			else openFileDialog.Dispose();
 		}
 
 		private void menuItemSave_Click(object sender, System.EventArgs e)
@@ -1175,6 +1185,7 @@ namespace TalonTelemetryDemo
 				menuItemOnline.Enabled=(tabControl1.SelectedTab.Name.Length)!=0;
 			}
 			identityForm.Close();
+			identityForm.Dispose();
 		}
 
 		private void textBoxRS232_TextChanged(object sender, System.EventArgs e)
@@ -1185,9 +1196,10 @@ namespace TalonTelemetryDemo
 			{
 				int i=textBoxRS232.Text.IndexOf('\n');
 				textBoxRS232.Select(0,i+1);
-				// Cut needs an editable box, so ReadOnly is lifted only for the cut.
+				// The line is cleared, not cut, to leave the user's clipboard alone, and the box is
+				// made editable only for that.
 				textBoxRS232.ReadOnly=false;
-				textBoxRS232.Cut();
+				textBoxRS232.SelectedText="";
 				textBoxRS232.ReadOnly=true;
 			}
 		}
@@ -1202,7 +1214,7 @@ namespace TalonTelemetryDemo
 				textBoxKeyInput.Text="";
 				e.Handled=true;
 			}
-			e.Handled=false;
+			else e.Handled=false;
 		}
 
 		private void textBoxReceiveBuffer_TextChanged(object sender, System.EventArgs e)
@@ -1310,6 +1322,7 @@ namespace TalonTelemetryDemo
 					timer1.Interval=(int)updateTimerForm.numericUpDownUpdateTimer.Value*1000;
 			}
 			updateTimerForm.Close();
+			updateTimerForm.Dispose();
 		}
 
 		/// <summary>

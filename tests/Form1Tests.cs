@@ -231,6 +231,22 @@ public class Form1Tests
 	}
 
 	[Fact]
+	public void A_full_log_drops_its_first_line_and_leaves_the_clipboard_alone()
+	{
+		using(Form1 form=new Form1())
+		{
+			form.Show();
+			TextBox log=Get<TextBox>(form,"textBoxRS232");
+			Clipboard.SetText("mine");
+			string line="VOLTAGE 12.5\r\n";
+			log.Text="OLD\r\n"+string.Concat(Enumerable.Repeat(line,(log.MaxLength-1005)/line.Length));
+			Get<TextBox>(form,"textBoxReceiveBuffer").Text+=line;
+			Assert.Equal(string.Concat(Enumerable.Repeat(line,(log.MaxLength-1005)/line.Length+1)),log.Text);
+			Assert.Equal("mine",Clipboard.GetText());
+		}
+	}
+
+	[Fact]
 	public void Sites_go_online_with_the_base_and_answer_or_turn_red()
 	{
 		Process controller=Controller("ONAIR");
@@ -402,6 +418,9 @@ public class Form1Tests
 			ClickThenAnswer(form,"menuItemLoad",d=>AnswerFile(d,Path.GetFullPath("header.txt")),AnswerMessage(messages));
 			ClickThenAnswer(form,"menuItemLoad",d=>AnswerFile(d,Path.GetFullPath("flag.txt")),AnswerMessage(messages));
 			Assert.Equal(new string[]{"Invalid File Format","Invalid File Format"},messages);
+			// A rejected file is let go, so it can be opened for writing again.
+			File.Open("header.txt",FileMode.Open,FileAccess.ReadWrite,FileShare.None).Dispose();
+			File.Open("flag.txt",FileMode.Open,FileAccess.ReadWrite,FileShare.None).Dispose();
 		}
 	}
 }
