@@ -620,7 +620,7 @@ namespace TalonTelemetryDemo
 				StreamReader p=null;
 				try
 				{
-					char[] split=new Char[Module.w];
+					char[] split=new Char[Module.SeparatorCount];
 					split.Initialize();
 					split[0]=' ';
 					FileStream f=new FileStream(openFileDialog.FileName,FileMode.Open);

@@ -4,6 +4,6 @@ namespace TalonTelemetryDemo
 	{
 		// The length of the separator array menuItemLoad_Click splits layout lines on; only its
 		// first entry, the space, is set.
-		public const int w=1;
+		public const int SeparatorCount=1;
 	}
 }
