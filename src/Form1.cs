@@ -679,10 +679,7 @@ namespace TalonTelemetryDemo
 					thermometerHome.X=Convert.ToInt32(s[1]);
 					thermometerHome.Y=Convert.ToInt32(s[2]);
 					thermometer.Location=new Point(thermometerHome.X*Width/800,thermometerHome.Y*Height/600);
-					// Main-site context menu items are indexed 0 clock, 1 thermometer, 2
-					// voltmeter, 3 status LED, matching the order they are added in
-					// InitializeComponent.
-					contextMenuMainSite.MenuItems[1].Checked=thermometer.Enabled;
+					menuItemThermometer.Checked=thermometer.Enabled;
 
 					text=p.ReadLine();
 					s=text.Split(split);
@@ -704,7 +701,7 @@ namespace TalonTelemetryDemo
 					meterVoltmeterHome.X=Convert.ToInt32(s[1]);
 					meterVoltmeterHome.Y=Convert.ToInt32(s[2]);
 					meterVoltmeter.Location=new Point(meterVoltmeterHome.X*Width/800,meterVoltmeterHome.Y*Height/600);
-					contextMenuMainSite.MenuItems[2].Checked=meterVoltmeter.Enabled;
+					menuItemVoltmeter.Checked=meterVoltmeter.Enabled;
 
 					text=p.ReadLine();
 					s=text.Split(split);
@@ -726,7 +723,7 @@ namespace TalonTelemetryDemo
 					digitalClockHome.X=Convert.ToInt32(s[1]);
 					digitalClockHome.Y=Convert.ToInt32(s[2]);
 					digitalClock.Location=new Point(digitalClockHome.X*Width/800,digitalClockHome.Y*Height/600);
-					contextMenuMainSite.MenuItems[0].Checked=digitalClock.Enabled;
+					menuItemClock.Checked=digitalClock.Enabled;
 
 					text=p.ReadLine();
 					s=text.Split(split);
@@ -748,7 +745,7 @@ namespace TalonTelemetryDemo
 					ledStatusHome.X=Convert.ToInt32(s[1]);
 					ledStatusHome.Y=Convert.ToInt32(s[2]);
 					ledStatus.Location=new Point(ledStatusHome.X*Width/800,ledStatusHome.Y*Height/600);
-					contextMenuMainSite.MenuItems[3].Checked=ledStatus.Enabled;
+					menuItemStatusLed.Checked=ledStatus.Enabled;
 
 					// Tab 0 is always the base station; every later tab is a site and is removed
 					// here, with its child controls disposed first, before the file's sites are
@@ -1092,28 +1089,28 @@ namespace TalonTelemetryDemo
 		}
 		private void menuItemClockHide_Click(object sender, System.EventArgs e)
 		{
-			contextMenuMainSite.MenuItems[0].Checked=false;
+			menuItemClock.Checked=false;
 			digitalClock.Visible=false;
 			digitalClock.Enabled=false;
 		}
 
 		private void menuItemThermometerHide_Click(object sender, System.EventArgs e)
 		{
-			contextMenuMainSite.MenuItems[1].Checked=false;
+			menuItemThermometer.Checked=false;
 			thermometer.Visible=false;
 			thermometer.Enabled=false;
 		}
 
 		private void menuItemVoltmeterHide_Click(object sender, System.EventArgs e)
 		{
-			contextMenuMainSite.MenuItems[2].Checked=false;
+			menuItemVoltmeter.Checked=false;
 			meterVoltmeter.Visible=false;
 			meterVoltmeter.Enabled=false;
 		}
 
 		private void menuItemLedHide_Click(object sender, System.EventArgs e)
 		{
-			contextMenuMainSite.MenuItems[3].Checked=false;
+			menuItemStatusLed.Checked=false;
 			ledStatus.Visible=false;
 			ledStatus.Enabled=false;
 		}
