@@ -1036,7 +1036,7 @@ namespace TalonTelemetryDemo
 
 			menuItem=sender as MenuItem;
 			contextMenu=menuItem.Parent as ContextMenu;
-			controlPointer=contextMenu.SourceControl as Control;
+			controlPointer=contextMenu.SourceControl;
 			controlPointer.BringToFront();
 			// All widgets are disabled while one is being dragged, so the mouse events go to
 			// tabPage1, which moves the chosen control.
@@ -1066,22 +1066,22 @@ namespace TalonTelemetryDemo
 				meterVoltmeter.Enabled=meterVoltmeter.Visible;
 				digitalClock.Enabled=digitalClock.Visible;
 				ledStatus.Enabled=ledStatus.Visible;
-				if(controlPointer.Name.ToString().Equals("thermometer"))
+				if(controlPointer.Name.Equals("thermometer"))
 				{
 					// This is the inverse of the Resize scaling, so the home stays in 800x600
 					// design space; a click at X 690 on a 1000-wide form stores 690*800/1000 =
 					// 552.
 					thermometerHome=new Point(e.X*800/Width,e.Y*600/Height);
 				}
-				else if(controlPointer.Name.ToString().Equals("meterVoltmeter"))
+				else if(controlPointer.Name.Equals("meterVoltmeter"))
 				{
 					meterVoltmeterHome=new Point(e.X*800/Width,e.Y*600/Height);
 				}
-				else if(controlPointer.Name.ToString().Equals("digitalClock"))
+				else if(controlPointer.Name.Equals("digitalClock"))
 				{
 					digitalClockHome=new Point(e.X*800/Width,e.Y*600/Height);
 				}
-				else if(controlPointer.Name.ToString().Equals("ledStatus"))
+				else if(controlPointer.Name.Equals("ledStatus"))
 				{
 					ledStatusHome=new Point(e.X*800/Width,e.Y*600/Height);
 				}
