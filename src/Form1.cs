@@ -617,16 +617,16 @@ namespace TalonTelemetryDemo
 			openFileDialog.Filter="Telemetry Configuration Files (*.txt)|*.txt";
 			if(openFileDialog.ShowDialog()==DialogResult.OK)
 			{
-				StreamReader p=null;
+				StreamReader reader=null;
 				try
 				{
 					char[] split=new Char[Module.SeparatorCount];
 					split.Initialize();
 					split[0]=' ';
 					FileStream f=new FileStream(openFileDialog.FileName,FileMode.Open);
-					p=new StreamReader(f);
+					reader=new StreamReader(f);
 
-					string text=p.ReadLine();
+					string text=reader.ReadLine();
 					// The layout file is line-based: this header line, the base tab text, the base
 					// callsign, the comm port index 0 to 3, a "Timer <ms>" line, then one "<Name>
 					// <X> <Y> <True|False>" line each for the thermometer, voltmeter, clock and
@@ -637,15 +637,15 @@ namespace TalonTelemetryDemo
 						return;
 					}
 
-					tabPage1.Text=p.ReadLine();
-					tabPage1.Name=p.ReadLine();
-					comport=Convert.ToInt32(p.ReadLine());
+					tabPage1.Text=reader.ReadLine();
+					tabPage1.Name=reader.ReadLine();
+					comport=Convert.ToInt32(reader.ReadLine());
 					menuItemCom1.Checked=(comport==0);
 					menuItemCom2.Checked=(comport==1);
 					menuItemCom3.Checked=(comport==2);
 					menuItemCom4.Checked=(comport==3);
 					
-					text=p.ReadLine();
+					text=reader.ReadLine();
 					string[] s;
 					// Fields are split on single spaces, so s[1] and s[2] are the design-space X
 					// and Y, and s[3] is the shown flag.
@@ -657,7 +657,7 @@ namespace TalonTelemetryDemo
 					}
 					timer1.Interval=Convert.ToInt32(s[1]);
 					
-					text=p.ReadLine();
+					text=reader.ReadLine();
 					s=text.Split(split);
 					if(!s[0].Equals("Thermometer"))
 					{
@@ -681,7 +681,7 @@ namespace TalonTelemetryDemo
 					thermometer.Location=new Point(thermometerHome.X*Width/800,thermometerHome.Y*Height/600);
 					menuItemThermometer.Checked=thermometer.Enabled;
 
-					text=p.ReadLine();
+					text=reader.ReadLine();
 					s=text.Split(split);
 					if(!s[0].Equals("Voltmeter"))
 					{
@@ -703,7 +703,7 @@ namespace TalonTelemetryDemo
 					meterVoltmeter.Location=new Point(meterVoltmeterHome.X*Width/800,meterVoltmeterHome.Y*Height/600);
 					menuItemVoltmeter.Checked=meterVoltmeter.Enabled;
 
-					text=p.ReadLine();
+					text=reader.ReadLine();
 					s=text.Split(split);
 					if(!s[0].Equals("Clock"))
 					{
@@ -725,7 +725,7 @@ namespace TalonTelemetryDemo
 					digitalClock.Location=new Point(digitalClockHome.X*Width/800,digitalClockHome.Y*Height/600);
 					menuItemClock.Checked=digitalClock.Enabled;
 
-					text=p.ReadLine();
+					text=reader.ReadLine();
 					s=text.Split(split);
 					if(!s[0].Equals("StatusLed"))
 					{
@@ -753,36 +753,36 @@ namespace TalonTelemetryDemo
 					while (tabControl1.TabCount-1!=0)
 					{
 						tabControl1.SelectedIndex=1;
-						foreach(Control i in tabControl1.SelectedTab.Controls)
+						foreach(Control control in tabControl1.SelectedTab.Controls)
 						{
-							i.Dispose();
+							control.Dispose();
 						}
 						tabControl1.TabPages.RemoveAt(1);
 					}
-					Site1.Site1Control t=null;
+					Site1.Site1Control site=null;
 
-					while(!p.EndOfStream)
+					while(!reader.EndOfStream)
 					{
 						SuspendLayout();
-						TabPage t1=new TabPage();
-						tabControl1.Controls.Add(t1);
-						t1.Location=new System.Drawing.Point(4,4);
-						t=new Site1.Site1Control();
-						t1.Controls.Add(t);
-						t1.Tag=t;
-						t.Size=tabControl1.ClientSize;
-						t.UpdateInterval=10000;
+						TabPage page=new TabPage();
+						tabControl1.Controls.Add(page);
+						page.Location=new System.Drawing.Point(4,4);
+						site=new Site1.Site1Control();
+						page.Controls.Add(site);
+						page.Tag=site;
+						site.Size=tabControl1.ClientSize;
+						site.UpdateInterval=10000;
 						// A zero return from LoadSite ends the site list; the page just created
 						// for it is taken out again.
-						if(t.LoadSite(p)==0)
+						if(site.LoadSite(reader)==0)
 						{
-							tabControl1.TabPages.Remove(t1);
+							tabControl1.TabPages.Remove(page);
 							ResumeLayout(false);
 							break;
 						}
-						t.OutputsChanged+=new EventHandler(site_OutputsChanged);
-						t.StatusChanged+=new EventHandler(site_StatusChanged);
-						t1.ImageIndex=0;
+						site.OutputsChanged+=new EventHandler(site_OutputsChanged);
+						site.StatusChanged+=new EventHandler(site_StatusChanged);
+						page.ImageIndex=0;
 						ResumeLayout(false);
 					}
 					tabPage1.ImageIndex=0;
@@ -806,7 +806,7 @@ namespace TalonTelemetryDemo
 				{
 					// A rejected line returns from inside the try, so the file and the dialog are
 					// let go here, on every way out.
-					if(p!=null) p.Close();
+					if(reader!=null) reader.Close();
 					openFileDialog.Dispose();
 				}
 			}
@@ -821,23 +821,23 @@ namespace TalonTelemetryDemo
 			{
 				try
 				{
-					StreamWriter p=new StreamWriter(saveFileDialog.FileName);
+					StreamWriter writer=new StreamWriter(saveFileDialog.FileName);
 					// The layout menuItemLoad_Click reads. The shown flags come from the base tab's
 					// menu items, since the widgets report themselves hidden while a site tab is up.
-					p.WriteLine("Talon Telemetry Configuration Data Version 1.0");
-					p.WriteLine(tabPage1.Text);
-					p.WriteLine(tabPage1.Name);
-					p.WriteLine(comport);
-					p.WriteLine("Timer "+timer1.Interval);
-					p.WriteLine("Thermometer "+thermometerHome.X+" "+thermometerHome.Y+" "+menuItemThermometer.Checked);
-					p.WriteLine("Voltmeter "+meterVoltmeterHome.X+" "+meterVoltmeterHome.Y+" "+menuItemVoltmeter.Checked);
-					p.WriteLine("Clock "+digitalClockHome.X+" "+digitalClockHome.Y+" "+menuItemClock.Checked);
-					p.WriteLine("StatusLed "+ledStatusHome.X+" "+ledStatusHome.Y+" "+menuItemStatusLed.Checked);
+					writer.WriteLine("Talon Telemetry Configuration Data Version 1.0");
+					writer.WriteLine(tabPage1.Text);
+					writer.WriteLine(tabPage1.Name);
+					writer.WriteLine(comport);
+					writer.WriteLine("Timer "+timer1.Interval);
+					writer.WriteLine("Thermometer "+thermometerHome.X+" "+thermometerHome.Y+" "+menuItemThermometer.Checked);
+					writer.WriteLine("Voltmeter "+meterVoltmeterHome.X+" "+meterVoltmeterHome.Y+" "+menuItemVoltmeter.Checked);
+					writer.WriteLine("Clock "+digitalClockHome.X+" "+digitalClockHome.Y+" "+menuItemClock.Checked);
+					writer.WriteLine("StatusLed "+ledStatusHome.X+" "+ledStatusHome.Y+" "+menuItemStatusLed.Checked);
 					IEnumerator pages=tabControl1.TabPages.GetEnumerator();
 					pages.MoveNext();
 					while(pages.MoveNext())
-						((pages.Current as TabPage).Tag as Site1.Site1Control).SaveSite(p);
-					p.Close();
+						((pages.Current as TabPage).Tag as Site1.Site1Control).SaveSite(writer);
+					writer.Close();
 				}
 				catch(Exception exception)
 				{
@@ -866,8 +866,8 @@ namespace TalonTelemetryDemo
 			pages.MoveNext();
 			while(pages.MoveNext())
 			{
-				Site1.Site1Control t=(pages.Current as TabPage).Tag as Site1.Site1Control;
-				t.Size=tabControl1.ClientSize;
+				Site1.Site1Control site=(pages.Current as TabPage).Tag as Site1.Site1Control;
+				site.Size=tabControl1.ClientSize;
 			}
 		}
 
@@ -888,8 +888,8 @@ namespace TalonTelemetryDemo
 					tabControl1.SelectedTab.ImageIndex=1;
 					menuItemOnline.Checked=true;
 				}
-				Site1.Site1Control t=tabControl1.SelectedTab.Tag as Site1.Site1Control;
-				t.Online=(tabControl1.SelectedTab.ImageIndex!=0);
+				Site1.Site1Control site=tabControl1.SelectedTab.Tag as Site1.Site1Control;
+				site.Online=(tabControl1.SelectedTab.ImageIndex!=0);
 			}
 			else if(menuItemOnline.Checked==false)
 			{
@@ -936,11 +936,11 @@ namespace TalonTelemetryDemo
 				pages.MoveNext();
 				while(pages.MoveNext())
 				{
-					Site1.Site1Control t=(pages.Current as TabPage).Tag as Site1.Site1Control;
+					Site1.Site1Control site=(pages.Current as TabPage).Tag as Site1.Site1Control;
 					// Sites with no callsign are left offline when the base goes online or
 					// offline.
-					if(t.Callsign.Length!=0)
-						t.Online=true;
+					if(site.Callsign.Length!=0)
+						site.Online=true;
 				}
 			}
 			else
@@ -949,9 +949,9 @@ namespace TalonTelemetryDemo
 				pages.MoveNext();
 				while(pages.MoveNext())
 				{
-					Site1.Site1Control t=(pages.Current as TabPage).Tag as Site1.Site1Control;
-					if(t.Callsign.Length!=0)
-						t.Online=false;
+					Site1.Site1Control site=(pages.Current as TabPage).Tag as Site1.Site1Control;
+					if(site.Callsign.Length!=0)
+						site.Online=false;
 				}
                 
 				menuItemLoad.Enabled=true;
@@ -978,7 +978,7 @@ namespace TalonTelemetryDemo
 		private void menuItemAdd_Click(object sender, System.EventArgs e)
 		{
 			TabPage page=null;
-			Site1.Site1Control t=null;
+			Site1.Site1Control site=null;
 
 			SuspendLayout();
 			page=new TabPage();
@@ -988,14 +988,14 @@ namespace TalonTelemetryDemo
 			// added site is "Site 1".
 			int i=tabControl1.TabCount-1;
 			page.Text="Site "+i;
-			t=new Site1.Site1Control();
-			page.Controls.Add (t);
-			page.Tag=t;
-			t.Size=tabControl1.ClientSize;
-			t.UpdateInterval=10000;
-			t.Text=page.Text;
-			t.OutputsChanged+=new EventHandler(site_OutputsChanged);
-			t.StatusChanged+=new EventHandler(site_StatusChanged);
+			site=new Site1.Site1Control();
+			page.Controls.Add (site);
+			page.Tag=site;
+			site.Size=tabControl1.ClientSize;
+			site.UpdateInterval=10000;
+			site.Text=page.Text;
+			site.OutputsChanged+=new EventHandler(site_OutputsChanged);
+			site.StatusChanged+=new EventHandler(site_StatusChanged);
 			page.ImageIndex=0;
 			page.TabIndex=0;
 			ResumeLayout(false);
@@ -1004,9 +1004,9 @@ namespace TalonTelemetryDemo
 		private void menuItemDelete_Click(object sender, System.EventArgs e)
 		{
 			// Child controls are disposed before the page is removed from the tab control.
-			foreach(Control i in tabControl1.SelectedTab.Controls)
+			foreach(Control control in tabControl1.SelectedTab.Controls)
 			{
-				i.Dispose();
+				control.Dispose();
 			}
 			tabControl1.TabPages.Remove(tabControl1.SelectedTab);
 		}
@@ -1022,9 +1022,9 @@ namespace TalonTelemetryDemo
 			else
 			{
 				menuItemDelete.Enabled=true;
-				Site1.Site1Control t=tabControl1.SelectedTab.Tag as Site1.Site1Control;
+				Site1.Site1Control site=tabControl1.SelectedTab.Tag as Site1.Site1Control;
 				// A site can go online only when it has a callsign and the base terminal exists.
-				menuItemOnline.Enabled=(t.Callsign.Length!=0)&&(term!=null);
+				menuItemOnline.Enabled=(site.Callsign.Length!=0)&&(term!=null);
 			}
 
 		}
@@ -1149,27 +1149,27 @@ namespace TalonTelemetryDemo
 			identityForm.textBoxName.Text=tabControl1.SelectedTab.Text;
 			if(tabControl1.SelectedIndex!=0)
 			{
-				Site1.Site1Control t=tabControl1.SelectedTab.Tag as Site1.Site1Control;
-				identityForm.textBoxCall.Text=t.Callsign;
+				Site1.Site1Control site=tabControl1.SelectedTab.Tag as Site1.Site1Control;
+				identityForm.textBoxCall.Text=site.Callsign;
                 identityForm.checkBoxVia.Enabled=true;
 				identityForm.textBoxPassword.Enabled=true;
 				identityForm.textBoxRemote.Enabled=true;
-                identityForm.textBoxPassword.Text=t.Password;
-				identityForm.textBoxRemote.Text=t.Remote;
-				if(t.Vias.Length!=0)
+                identityForm.textBoxPassword.Text=site.Password;
+				identityForm.textBoxRemote.Text=site.Remote;
+				if(site.Vias.Length!=0)
 				{
 					identityForm.checkBoxVia.Checked=true;
-					identityForm.textBoxVia.Text=t.Vias;
+					identityForm.textBoxVia.Text=site.Vias;
 				}
 				if(identityForm.ShowDialog()==DialogResult.OK)
 				{
-					t.Callsign=identityForm.textBoxCall.Text;
-					t.Vias=identityForm.textBoxVia.Text;
-					t.Password=identityForm.textBoxPassword.Text;
-                    t.Remote=identityForm.textBoxRemote.Text;
+					site.Callsign=identityForm.textBoxCall.Text;
+					site.Vias=identityForm.textBoxVia.Text;
+					site.Password=identityForm.textBoxPassword.Text;
+                    site.Remote=identityForm.textBoxRemote.Text;
 					tabControl1.SelectedTab.Text=identityForm.textBoxName.Text;
 				}
-				menuItemOnline.Enabled=(t.Callsign.Length)!=0;
+				menuItemOnline.Enabled=(site.Callsign.Length)!=0;
 			}
 			else
 			{
@@ -1235,9 +1235,9 @@ namespace TalonTelemetryDemo
 				pages.MoveNext();
 				while(pages.MoveNext())
 				{
-					Site1.Site1Control t=(pages.Current as TabPage).Tag as Site1.Site1Control;
-					if(t.Callsign.Length!=0 && line.StartsWith(t.Callsign+":"))
-						t.TakeReply(line);
+					Site1.Site1Control site=(pages.Current as TabPage).Tag as Site1.Site1Control;
+					if(site.Callsign.Length!=0 && line.StartsWith(site.Callsign+":"))
+						site.TakeReply(line);
 				}
 			}
 			textBoxReceiveBuffer.Text=text;
@@ -1247,9 +1247,9 @@ namespace TalonTelemetryDemo
 		{
 			// A site's request goes out through the base terminal, and like every other request
 			// only while DSR is lit.
-			Site1.Site1Control s=sender as Site1.Site1Control;
+			Site1.Site1Control site=sender as Site1.Site1Control;
 			if(shapeLedDSR.Checked)
-				term.SendHostLine("C1ASEND "+s.Callsign+(s.Vias.Length!=0?" VIA "+s.Vias:"")+":"+s.Password+" "+s.Remote+" "+s.Outputs);
+				term.SendHostLine("C1ASEND "+site.Callsign+(site.Vias.Length!=0?" VIA "+site.Vias:"")+":"+site.Password+" "+site.Remote+" "+site.Outputs);
 		}
 
 		private void timer1_Tick(object sender, System.EventArgs e)
@@ -1267,26 +1267,26 @@ namespace TalonTelemetryDemo
 
 		private void site_StatusChanged(object sender, System.EventArgs e)
 		{
-			Site1.Site1Control s=sender as Site1.Site1Control;
-			TabPage t=s.Parent as TabPage;
-			t.ImageIndex=s.Status;
-			if(s.Status==0 && tabControl1.SelectedTab.Equals(t))
+			Site1.Site1Control site=sender as Site1.Site1Control;
+			TabPage page=site.Parent as TabPage;
+			page.ImageIndex=site.Status;
+			if(site.Status==0 && tabControl1.SelectedTab.Equals(page))
 			{
 				menuItemOnline.Checked=false;
 			}
 			// The status LED shows the worst status across all sites: 1 light green, 2 yellow, 3
 			// red. When every site is at 0 the LED is turned off.
-			int lv=0;
+			int level=0;
 			IEnumerator pages=tabControl1.TabPages.GetEnumerator();
 			pages.MoveNext();
 			while(pages.MoveNext())
 			{
-				s=(pages.Current as TabPage).Tag as Site1.Site1Control;
-				if(s.Status>lv)
-					lv=s.Status;
+				site=(pages.Current as TabPage).Tag as Site1.Site1Control;
+				if(site.Status>level)
+					level=site.Status;
 			}
-			ledStatus.Checked=(lv>0);
-			switch(lv)
+			ledStatus.Checked=(level>0);
+			switch(level)
 			{
 				case 1:
 					ledStatus.ActiveLedColor=System.Drawing.Color.LightGreen;
@@ -1305,12 +1305,12 @@ namespace TalonTelemetryDemo
 			UpdateTimerForm updateTimerForm=new UpdateTimerForm();
 			if(tabControl1.SelectedIndex!=0)
 			{
-				Site1.Site1Control t=tabControl1.SelectedTab.Tag as Site1.Site1Control;
+				Site1.Site1Control site=tabControl1.SelectedTab.Tag as Site1.Site1Control;
 				// The dialog works in seconds while the intervals are in milliseconds; 10000 ms
 				// shows as 10, and 10 is stored back as 10000.
-				updateTimerForm.numericUpDownUpdateTimer.Value=t.UpdateInterval/1000;
+				updateTimerForm.numericUpDownUpdateTimer.Value=site.UpdateInterval/1000;
 				if(updateTimerForm.ShowDialog()==DialogResult.OK)
-					t.UpdateInterval=(int)updateTimerForm.numericUpDownUpdateTimer.Value*1000;
+					site.UpdateInterval=(int)updateTimerForm.numericUpDownUpdateTimer.Value*1000;
 			}
 			else
 			{

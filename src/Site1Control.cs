@@ -177,29 +177,29 @@ namespace Site1
 		/// Reads one "Site" record, sets the tab's text and returns 1; returns 0 where no record
 		/// starts.
 		/// </summary>
-		public int LoadSite(StreamReader p)
+		public int LoadSite(StreamReader reader)
 		{
-			if(p.ReadLine()!="Site")
+			if(reader.ReadLine()!="Site")
 				return 0;
-			Parent.Text=p.ReadLine();
+			Parent.Text=reader.ReadLine();
 			Text=Parent.Text;
-			Callsign=p.ReadLine();
-			Vias=p.ReadLine();
-			Password=p.ReadLine();
-			Remote=p.ReadLine();
-			UpdateInterval=Convert.ToInt32(p.ReadLine().Split(' ')[1]);
+			Callsign=reader.ReadLine();
+			Vias=reader.ReadLine();
+			Password=reader.ReadLine();
+			Remote=reader.ReadLine();
+			UpdateInterval=Convert.ToInt32(reader.ReadLine().Split(' ')[1]);
 			return 1;
 		}
 
-		public void SaveSite(StreamWriter p)
+		public void SaveSite(StreamWriter writer)
 		{
-			p.WriteLine("Site");
-			p.WriteLine(Parent.Text);
-			p.WriteLine(Callsign);
-			p.WriteLine(Vias);
-			p.WriteLine(Password);
-			p.WriteLine(Remote);
-			p.WriteLine("Timer "+UpdateInterval);
+			writer.WriteLine("Site");
+			writer.WriteLine(Parent.Text);
+			writer.WriteLine(Callsign);
+			writer.WriteLine(Vias);
+			writer.WriteLine(Password);
+			writer.WriteLine(Remote);
+			writer.WriteLine("Timer "+UpdateInterval);
 		}
 
 		private void SetStatus(int value)
