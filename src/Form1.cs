@@ -623,8 +623,7 @@ namespace TalonTelemetryDemo
 					char[] split=new Char[Module.SeparatorCount];
 					split.Initialize();
 					split[0]=' ';
-					FileStream f=new FileStream(openFileDialog.FileName,FileMode.Open);
-					reader=new StreamReader(f);
+					reader=new StreamReader(new FileStream(openFileDialog.FileName,FileMode.Open));
 
 					string text=reader.ReadLine();
 					// The layout file is line-based: this header line, the base tab text, the base
@@ -986,8 +985,7 @@ namespace TalonTelemetryDemo
 			page.Location=new System.Drawing.Point(4,4);
 			// The new page's number counts site tabs only, leaving out the base tab, so the first
 			// added site is "Site 1".
-			int i=tabControl1.TabCount-1;
-			page.Text="Site "+i;
+			page.Text="Site "+(tabControl1.TabCount-1);
 			site=new Site1.Site1Control();
 			page.Controls.Add (site);
 			page.Tag=site;
